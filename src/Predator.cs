@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UIElements;
 
 /// <summary>
 /// Predator behaviour mirrors Move, but it hunts prey tagged Animal and gains energy when it wins a
