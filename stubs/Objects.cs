@@ -145,7 +145,7 @@ namespace UnityEngine
             var d = point - position;
             if (d.sqrMagnitude == 0) return;
             rotation.q = System.Numerics.Quaternion.CreateFromYawPitchRoll(
-                MathF.Atan2(d.x, d.z), -MathF.Asin(d.y / MathF.Sqrt(d.sqrMagnitude)), 0);
+                MathF.Atan2(d.x, d.z), -MathF.Atan2(d.y, MathF.Sqrt(d.x * d.x + d.z * d.z)), 0);
         }
 
         /// <summary>Moves along the object's own axes.</summary>
