@@ -298,10 +298,10 @@ public class Move : MonoBehaviour
 
         var clone = Instantiate(childPrefab, spawnPos, childPrefab.transform.rotation);
 
-        // Each child trait varies by up to ±1 from the parent, and size by up to ±10.
-        clone.GetComponent<Move>().speed = Random.Range(speed - 1, speed + 1);
-        clone.GetComponent<Move>().strength = Random.Range(strength - 1, strength + 1);
-        clone.GetComponent<Move>().perception = Random.Range(perception - 1, perception + 1);
+        // Each child trait varies by up to ±1 from the parent, never below 0, and size by up to ±10.
+        clone.GetComponent<Move>().speed = Mathf.Max(0, Random.Range(speed - 1, speed + 1));
+        clone.GetComponent<Move>().strength = Mathf.Max(0, Random.Range(strength - 1, strength + 1));
+        clone.GetComponent<Move>().perception = Mathf.Max(0, Random.Range(perception - 1, perception + 1));
         clone.GetComponent<Move>().size = Random.Range(size - 10, size + 10);
         // Start later sets energyLevel to size * 50, so this value is overwritten.
         clone.GetComponent<Move>().energyLevel = 2000;

@@ -268,9 +268,9 @@ public class Predator : MonoBehaviour
 
         var clone = Instantiate(childPrefab, spawnPos, childPrefab.transform.rotation);
 
-        clone.GetComponent<Predator>().speed = Random.Range(speed - 1, speed + 1);
-        clone.GetComponent<Predator>().strength = Random.Range(strength - 1, strength + 1);
-        clone.GetComponent<Predator>().perception = Random.Range(perception - 1, perception + 1);
+        clone.GetComponent<Predator>().speed = Mathf.Max(0, Random.Range(speed - 1, speed + 1));
+        clone.GetComponent<Predator>().strength = Mathf.Max(0, Random.Range(strength - 1, strength + 1));
+        clone.GetComponent<Predator>().perception = Mathf.Max(0, Random.Range(perception - 1, perception + 1));
         clone.GetComponent<Predator>().size = Random.Range(size - 10, size + 10);
         // The child's energy is not set here; Start gives it size * 50.
         clone.name = "Predator";

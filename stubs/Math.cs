@@ -50,6 +50,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Sqrt(float f) => MathF.Sqrt(f);
+        public static float Max(float a, float b) => MathF.Max(a, b);
     }
 
     public static class Time

@@ -27,7 +27,7 @@ public class RuleTests : SceneTest
         var parent = PreyAt(-10, -10, size: 20, strength: 5, speed: 0, perception: 1);
         parent.areaBounds = 15;
         PreyAt(10, 10, size: 20, strength: 5, speed: 0, perception: 4);
-        PredatorAt(10, -10, size: 20, strength: 10);
+        var hunter = PredatorAt(10, -10, size: 20, strength: 10);
         Steps(64);
         Assert.Equal(2, Tagged("Animal").Length);
         Assert.Single(Tagged("Predator"));
@@ -36,11 +36,14 @@ public class RuleTests : SceneTest
         Assert.Equal(3, Tagged("Animal").Length);
         Assert.Equal(2, Tagged("Predator").Length);
         var child = Tagged("Animal").Single(a => a.name == "Animal").GetComponent<Move>();
-        Assert.InRange(child.speed, -1, 1);
+        Assert.InRange(child.speed, 0, 1);
         Assert.InRange(child.strength, 4, 6);
         Assert.InRange(child.perception, 0, 2);
         Assert.InRange(child.size, 10, 30);
         Assert.Equal(15, child.areaBounds);
+        // Traits bred from 0 stay at 0 or above.
+        var pup = Tagged("Predator").Single(p => p != hunter.gameObject).GetComponent<Predator>();
+        Assert.InRange(pup.speed, 0, 1);
     }
 
     [Fact]
