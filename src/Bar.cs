@@ -96,12 +96,11 @@ public class Bar : MonoBehaviour
                 tSpeed = tSpeed + animal.GetComponent<Move>().speed;
                 tStrength = tStrength + animal.GetComponent<Move>().strength;
             }
-            // With no prey left animalPop is 0, so these float divisions give NaN and the text
-            // reads NaN.
-            avPerc = tPerc / animalPop;
-            avSize = tSize / animalPop;
-            avSpeed = tSpeed / animalPop;
-            avStrength = tStrength / animalPop;
+            // With no prey left the divisor is 1, so the averages and bars read 0 rather than NaN.
+            avPerc = tPerc / Mathf.Max(animalPop, 1);
+            avSize = tSize / Mathf.Max(animalPop, 1);
+            avSpeed = tSpeed / Mathf.Max(animalPop, 1);
+            avStrength = tStrength / Mathf.Max(animalPop, 1);
             speedText.text = "Speed: " + System.Math.Round(avSpeed, 2);
             sizeText.text = "Size: " + System.Math.Round(avSize, 2);
             percText.text = "Perception: " + System.Math.Round(avPerc, 2);
@@ -129,11 +128,11 @@ public class Bar : MonoBehaviour
                 tPSpeed = tPSpeed + predator.GetComponent<Predator>().speed;
                 tPStrength = tPStrength + predator.GetComponent<Predator>().strength;
             }
-            // The same NaN result appears here when no predators remain.
-            avPPerc = tPPerc / predatorPop;
-            avPSize = tPSize / predatorPop;
-            avPSpeed = tPSpeed / predatorPop;
-            avPStrength = tPStrength / predatorPop;
+            // The same holds here when no predators remain.
+            avPPerc = tPPerc / Mathf.Max(predatorPop, 1);
+            avPSize = tPSize / Mathf.Max(predatorPop, 1);
+            avPSpeed = tPSpeed / Mathf.Max(predatorPop, 1);
+            avPStrength = tPStrength / Mathf.Max(predatorPop, 1);
             pspeedText.text = "Speed: " + System.Math.Round(avPSpeed, 2);
             psizeText.text = "Size: " + System.Math.Round(avPSize, 2);
             ppercText.text = "Perception: " + System.Math.Round(avPPerc, 2);
